@@ -141,7 +141,7 @@ namespace The_Merchant.Models
             item.Quantity = i.Quantity;
             item.Price = i.Price;
             item.Description = i.Description;
-            db.Entry(item).State = System.Data.EntityState.Modified;
+            db.Entry(item).State = System.Data.Entity.EntityState.Modified;
             db.SaveChanges();
         }
         public void DeleteItemInAdmin(int id)

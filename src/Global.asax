@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="The_Merchant.MvcApplication" Language="C#" %>
