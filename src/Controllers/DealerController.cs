@@ -123,7 +123,7 @@ namespace The_Merchant.Controllers
                 var file = Request.Files[i];
                 string fileName = Path.GetFileName(file.FileName);
                 //specifying the saving path //file name
-                file.SaveAs(Server.MapPath("~\\Content\\images\\" + fileName));
+                file.SaveAs(Server.MapPath("~/Content/images/" + fileName));
                 files.Add(fileName);
             }
             //saving 1st image as item image
