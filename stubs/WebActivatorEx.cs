@@ -11,10 +11,9 @@ using System.Web;
 
 namespace WebActivatorEx
 {
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public class PreApplicationStartMethodAttribute : Attribute
+    public abstract class MethodAttribute : Attribute
     {
-        public PreApplicationStartMethodAttribute(Type type, string methodName)
+        protected MethodAttribute(Type type, string methodName)
         {
             Type = type;
             MethodName = methodName;
@@ -22,19 +21,27 @@ namespace WebActivatorEx
 
         public Type Type { get; private set; }
         public string MethodName { get; private set; }
+
+        public void Invoke()
+        {
+            Type.GetMethod(MethodName).Invoke(null, null);
+        }
     }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public class ApplicationShutdownMethodAttribute : Attribute
+    public class PreApplicationStartMethodAttribute : MethodAttribute
     {
-        public ApplicationShutdownMethodAttribute(Type type, string methodName)
+        public PreApplicationStartMethodAttribute(Type type, string methodName) : base(type, methodName)
         {
-            Type = type;
-            MethodName = methodName;
         }
+    }
 
-        public Type Type { get; private set; }
-        public string MethodName { get; private set; }
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public class ApplicationShutdownMethodAttribute : MethodAttribute
+    {
+        public ApplicationShutdownMethodAttribute(Type type, string methodName) : base(type, methodName)
+        {
+        }
     }
 
     public static class ActivationManager
@@ -45,11 +52,11 @@ namespace WebActivatorEx
             {
                 foreach (PreApplicationStartMethodAttribute start in assembly.GetCustomAttributes(typeof(PreApplicationStartMethodAttribute), false))
                 {
-                    start.Type.GetMethod(start.MethodName).Invoke(null, null);
+                    start.Invoke();
                 }
                 foreach (ApplicationShutdownMethodAttribute stop in assembly.GetCustomAttributes(typeof(ApplicationShutdownMethodAttribute), false))
                 {
-                    AppDomain.CurrentDomain.DomainUnload += (sender, e) => stop.Type.GetMethod(stop.MethodName).Invoke(null, null);
+                    AppDomain.CurrentDomain.DomainUnload += (sender, e) => stop.Invoke();
                 }
             }
         }

@@ -76,12 +76,10 @@ namespace The_Merchant.Tests
         [Fact]
         public void Delete_RemovesTheItemWithItsImagesAndLines()
         {
-            int item = site.AddItem(dealer, "Gone" + tag);
-            site.Sql("INSERT INTO Images(ItemId,img) VALUES(" + item + ",'x.png');");
-            site.AddCart(site.AddUser("c" + tag, "Customer"), "Progress", item);
+            int item = site.AddOrderedItemWithImage(dealer, "Gone" + tag);
 
             Assert.DoesNotContain("Gone" + tag, browser.Get("/Dealer/Delete/" + item).Body);
-            Assert.Equal("0|0|0", site.Sql("SELECT (SELECT COUNT(*) FROM Items WHERE ItemId=" + item + "), (SELECT COUNT(*) FROM Images WHERE ItemId=" + item + "), (SELECT COUNT(*) FROM LineItems WHERE ItemId=" + item + ")"));
+            Assert.Equal("0|0|0", site.RowsOf(item));
         }
 
         [Fact]

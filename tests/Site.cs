@@ -95,6 +95,20 @@ namespace The_Merchant.Tests
             return cart;
         }
 
+        // An item with a picture and an order line, for the deletes that must remove all three.
+        public int AddOrderedItemWithImage(int dealer, string name)
+        {
+            int item = AddItem(dealer, name);
+            Sql("INSERT INTO Images(ItemId,img) VALUES(" + item + ",'x.png');");
+            AddCart(AddUser("c" + name, "Customer"), "Progress", item);
+            return item;
+        }
+
+        public string RowsOf(int item)
+        {
+            return Sql("SELECT (SELECT COUNT(*) FROM Items WHERE ItemId=" + item + "), (SELECT COUNT(*) FROM Images WHERE ItemId=" + item + "), (SELECT COUNT(*) FROM LineItems WHERE ItemId=" + item + ")");
+        }
+
         public void Dispose()
         {
             process.Kill(true);
