@@ -135,22 +135,21 @@ namespace Ninject.Web.Common
     // Starts the HTTP modules bound in the kernel for each HttpApplication.
     public class NinjectHttpModule : IHttpModule
     {
-        private IHttpModule[] modules = new IHttpModule[0];
+        private IHttpModule module;
 
         public void Init(HttpApplication context)
         {
             IKernel kernel = new Bootstrapper().Kernel;
-            IHttpModule module = kernel == null ? null : kernel.TryGet(typeof(IHttpModule)) as IHttpModule;
+            module = kernel == null ? null : kernel.TryGet(typeof(IHttpModule)) as IHttpModule;
             if (module != null)
             {
-                modules = new[] { module };
                 module.Init(context);
             }
         }
 
         public void Dispose()
         {
-            foreach (var module in modules)
+            if (module != null)
             {
                 module.Dispose();
             }

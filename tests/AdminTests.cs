@@ -103,7 +103,7 @@ namespace The_Merchant.Tests
         [Fact]
         public void Contacts_AreListedAndDeleted()
         {
-            int contact = int.Parse(site.Sql("INSERT INTO Contacts(Name,Message,ContactEmail) VALUES('n','Note " + tag + "','e@example.com'); SELECT last_insert_rowid();"));
+            int contact = site.Insert("INSERT INTO Contacts(Name,Message,ContactEmail) VALUES('n','Note " + tag + "','e@example.com')");
 
             string page = admin.Get("/Admin/ViewAllContacts").Body;
             Assert.Contains("Note " + tag, page);

@@ -75,19 +75,25 @@ namespace The_Merchant.Tests
             return Run("sqlite3", Path.Combine(Folder, "App_Data", "merchant.db") + " \"" + sql + "\"").Trim();
         }
 
-        public int AddUser(string name, string type, string password = "pw")
+        // Runs one INSERT and gives the id of the new row.
+        public int Insert(string sql)
         {
-            return int.Parse(Sql("INSERT INTO Users(FName,LName,Address,Email,Password,Type) VALUES('" + name + "','L" + name + "','street','" + name + "@example.com','" + password + "','" + type + "'); SELECT last_insert_rowid();"));
+            return int.Parse(Sql(sql + "; SELECT last_insert_rowid();"));
+        }
+
+        public int AddUser(string name, string type)
+        {
+            return Insert("INSERT INTO Users(FName,LName,Address,Email,Password,Type) VALUES('" + name + "','L" + name + "','street','" + name + "@example.com','pw','" + type + "')");
         }
 
         public int AddItem(int dealer, string name, string description = "Watch", int price = 100, string brand = "Acme")
         {
-            return int.Parse(Sql("INSERT INTO Items(UId,Path,Description,Price,ItemName,Quantity,Brand) VALUES(" + dealer + ",'" + name + ".png','" + description + "'," + price + ",'" + name + "',5,'" + brand + "'); SELECT last_insert_rowid();"));
+            return Insert("INSERT INTO Items(UId,Path,Description,Price,ItemName,Quantity,Brand) VALUES(" + dealer + ",'" + name + ".png','" + description + "'," + price + ",'" + name + "',5,'" + brand + "')");
         }
 
         public int AddCart(int customer, string status, params int[] items)
         {
-            int cart = int.Parse(Sql("INSERT INTO Carts(UserId,Total,Status) VALUES(" + customer + ",0,'" + status + "'); SELECT last_insert_rowid();"));
+            int cart = Insert("INSERT INTO Carts(UserId,Total,Status) VALUES(" + customer + ",0,'" + status + "')");
             foreach (int item in items)
             {
                 Sql("INSERT INTO LineItems(CartId,ItemId,Quantity,SubTotal) VALUES(" + cart + "," + item + ",1,100);");
