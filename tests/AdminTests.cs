@@ -41,6 +41,7 @@ namespace The_Merchant.Tests
             string found = admin.Post("/Admin/SearchItem", ("ItemName", "lamp" + tag)).Body;
             Assert.Contains("Lamp" + tag, found);
             Assert.DoesNotContain("Desk" + tag, found);
+            Assert.Contains("Desk" + tag, admin.Post("/Admin/SearchItem", ("ItemName", "")).Body);
         }
 
         [Fact]
@@ -76,6 +77,7 @@ namespace The_Merchant.Tests
             string byLastName = admin.Post("/Admin/SearchUser", ("FName", "lc" + tag)).Body;
             Assert.Contains("c" + tag + "@example.com", byLastName);
             Assert.DoesNotContain("d" + tag + "@example.com", byLastName);
+            Assert.Contains("d" + tag + "@example.com", admin.Post("/Admin/SearchUser", ("FName", "")).Body);
         }
 
         [Fact]
@@ -126,14 +128,22 @@ namespace The_Merchant.Tests
         }
 
         [Fact]
-        public void SignOut_EndsTheAdminsSession()
+        public void SignOut_EndsTheAdminsSession_AndNoPageOrChangeIsLeftToOthers()
         {
+            int user = site.AddUser("c" + tag, "Customer");
+            int item = site.AddItem(dealer, "Item" + tag);
+            int cart = site.AddCart(user, "Progress", item);
+            int contact = site.Insert("INSERT INTO Contacts(Name,Message,ContactEmail) VALUES('n','Note " + tag + "','e@example.com')");
+
             admin.Get("/Admin/SignOut");
 
-            foreach (string page in new[] { "", "/ViewAllItems", "/ViewAllUsers", "/ViewAllOrders" })
+            foreach (string page in new[] { "", "/ViewAllItems", "/ViewAllUsers", "/ViewAllOrders", "/ViewAllContacts", "/UpdateUser/" + user, "/DeleteItem/" + item, "/DeleteUser/" + user, "/DeleteContact/" + contact, "/ChangeStatus/" + cart })
             {
                 Assert.Equal("/", admin.Get("/Admin" + page).Location);
             }
+            Assert.Equal("/", admin.Post("/Admin/UpdatedItem", ("ItemId", item.ToString()), ("ItemName", "New"), ("Price", "1")).Location);
+            Assert.Equal("/", admin.Post("/Admin/UpdatedUser", ("UId", user.ToString()), ("FName", "New")).Location);
+            Assert.Equal("Item" + tag + "|c" + tag + "|Progress|1", site.Sql("SELECT (SELECT ItemName FROM Items WHERE ItemId=" + item + "), (SELECT FName FROM Users WHERE UId=" + user + "), (SELECT Status FROM Carts WHERE CartId=" + cart + "), (SELECT COUNT(*) FROM Contacts WHERE Id=" + contact + ")"));
         }
     }
 }

@@ -26,25 +26,41 @@ namespace The_Merchant.Tests
             Assert.Contains("d" + tag, browser.Get("/Dealer/CustomerView").Body);
         }
 
+        private Page Save(string name, params (string, byte)[] pictures)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (var field in new[] { ("ItemName", name), ("Brand", "Acme"), ("Price", "99"), ("Quantity", "2"), ("Description", "Watch") })
+            {
+                form.Add(new StringContent(field.Item2), field.Item1);
+            }
+            foreach (var picture in pictures)
+            {
+                form.Add(new ByteArrayContent(new[] { picture.Item2 }), "pictures", picture.Item1);
+            }
+            return browser.Post("/Dealer/Save", form);
+        }
+
         [Fact]
         public void AddItem_SavesTheItemWithItsPictures_ForTheStore()
         {
             Assert.Contains("multipart/form-data", browser.Get("/Dealer/AddItem").Body);
-            var form = new MultipartFormDataContent();
-            foreach (var field in new[] { ("ItemName", "Watch" + tag), ("Brand", "Acme"), ("Price", "99"), ("Quantity", "2"), ("Description", "Watch") })
-            {
-                form.Add(new StringContent(field.Item2), field.Item1);
-            }
-            form.Add(new ByteArrayContent(new byte[] { 1 }), "pictures", "front" + tag + ".png");
-            form.Add(new ByteArrayContent(new byte[] { 2 }), "pictures", "back" + tag + ".png");
+            string images = Path.Combine(site.Folder, "Content", "images");
 
-            Assert.Equal("/Dealer/AddItem", browser.Post("/Dealer/Save", form).Location);
-            string item = site.Sql("SELECT ItemId FROM Items WHERE ItemName='Watch" + tag + "' AND UId=" + dealer + " AND Path='front" + tag + ".png'");
-            Assert.Equal("back" + tag + ".png", site.Sql("SELECT img FROM Images WHERE ItemId=" + item));
-            Assert.True(File.Exists(Path.Combine(site.Folder, "Content", "images", "back" + tag + ".png")));
-            Assert.Contains("/Content/images/front" + tag + ".png", site.NewBrowser().Get("/").Body);
+            Assert.Equal("/Dealer/AddItem", Save("Watch" + tag, ("front" + tag + ".png", 1), ("back" + tag + ".png", 2)).Location);
+            string[] item = site.Sql("SELECT ItemId, Path FROM Items WHERE ItemName='Watch" + tag + "' AND UId=" + dealer).Split('|');
+            string back = site.Sql("SELECT img FROM Images WHERE ItemId=" + item[0]);
+            Assert.Equal(new byte[] { 2 }, File.ReadAllBytes(Path.Combine(images, back)));
+            Assert.Contains("/Content/images/" + item[1], site.NewBrowser().Get("/").Body);
             Assert.Contains("Watch" + tag, site.NewBrowser().Get("/Home/Catalouge?type=Watch").Body);
-            Assert.Contains("/Content/images/back" + tag + ".png", site.NewBrowser().Get("/Home/Cart/" + item).Body);
+            Assert.Contains("/Content/images/" + back, site.NewBrowser().Get("/Home/Cart/" + item[0]).Body);
+
+            // another item's picture of the same name leaves this one's, and a file that is no picture is not kept
+            Save("Clock" + tag, ("front" + tag + ".png", 3));
+            Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Path.Combine(images, item[1])));
+            int files = Directory.GetFiles(images).Length;
+            Assert.Equal("/Dealer/AddItem", Save("Notes" + tag, ("notes" + tag + ".txt", 4)).Location);
+            Assert.Equal(files, Directory.GetFiles(images).Length);
+            Assert.Equal("1", site.Sql("SELECT COUNT(*) FROM Items WHERE ItemName='Notes" + tag + "' AND Path IS NULL"));
         }
 
         [Fact]
@@ -80,17 +96,24 @@ namespace The_Merchant.Tests
 
             Assert.DoesNotContain("Gone" + tag, browser.Get("/Dealer/Delete/" + item).Body);
             Assert.Equal("0|0|0", site.RowsOf(item));
+            int others = site.AddOrderedItemWithImage(site.AddUser("o" + tag, "Dealer"), "Other" + tag);
+            browser.Get("/Dealer/Delete/" + others);
+            Assert.Equal("1|1|1", site.RowsOf(others));
         }
 
         [Fact]
         public void SignOut_EndsTheDealersSession()
         {
+            int item = site.AddItem(dealer, "Own" + tag);
             Assert.Equal(200, browser.Get("/Dealer/ViewItems").Status);
 
             browser.Get("/Dealer/SignOut");
 
             Assert.Equal("/", browser.Get("/Dealer/ViewItems").Location);
             Assert.Equal("/", browser.Get("/Dealer/AddItem").Location);
+            Assert.Equal("/", Save("Late" + tag, ("late" + tag + ".png", 1)).Location);
+            browser.Get("/Dealer/Delete/" + item);
+            Assert.Equal("1|0", site.Sql("SELECT (SELECT COUNT(*) FROM Items WHERE ItemId=" + item + "), (SELECT COUNT(*) FROM Items WHERE ItemName='Late" + tag + "')"));
         }
     }
 }

@@ -145,12 +145,15 @@ namespace The_Merchant.Tests
         public void SignOut_EndsTheCustomersSession()
         {
             string tag = Site.Tag();
-            site.AddUser("c" + tag, "Customer");
+            int customer = site.AddUser("c" + tag, "Customer");
             var browser = site.LogIn("c" + tag + "@example.com", "pw");
+            browser.Post("/Home/AddLineItem", ("id", site.AddItem(site.AddUser("d" + tag, "Dealer"), "Item" + tag).ToString()), ("quantity", "1"));
 
             browser.Get("/Home/SignOut");
 
             Assert.DoesNotContain("Hello,", browser.Get("/").Body);
+            browser.Get("/Home/AddToCart");
+            Assert.Equal("0", site.Sql("SELECT COUNT(*) FROM Carts WHERE UserId=" + customer));
         }
 
         [Fact]

@@ -57,6 +57,10 @@ namespace The_Merchant.Controllers
         //action file of delete functionality of items in admin portal
         public ActionResult DeleteItem(int id)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             try
             {
                 ItemRepo.DeleteItemInAdmin(id);
@@ -79,6 +83,10 @@ namespace The_Merchant.Controllers
         //action file of update functionality of items in admin portal
         public ActionResult UpdatedItem(Item i)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             ItemRepo.UpdateAdminItem(i);
             return RedirectToAction("ViewAllItems", ItemRepo.GetAllItems());
         }
@@ -88,6 +96,10 @@ namespace The_Merchant.Controllers
         //action file for viewing of all comments 
         public ActionResult ViewAllContacts()
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             merchantDbEntities1 ctx = new merchantDbEntities1();
             return View(ctx.Contacts.ToList());
         }
@@ -95,6 +107,10 @@ namespace The_Merchant.Controllers
         //action file for delete functionality inside the contact
         public ActionResult DeleteContact(int id)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             try {
                 merchantDbEntities1 ctx = new merchantDbEntities1();
                 var contact = ctx.Contacts.First(m => m.Id == id);
@@ -126,6 +142,10 @@ namespace The_Merchant.Controllers
         //action file of delete functionality of users in admin portal
         public ActionResult DeleteUser(int id)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             try {
                 UserRepo.DeleteUserInAdmin(id);
                 return View("ViewAllUsers", UserRepo.GetAllUsers());
@@ -137,8 +157,12 @@ namespace The_Merchant.Controllers
         }
 
         //action file of update partial view functionality of  users in admin portal
-        public PartialViewResult UpdateUser(int id)
+        public ActionResult UpdateUser(int id)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             merchantDbEntities1 ctx = new merchantDbEntities1();
             var user = ctx.Users.First(x => x.UId == id);
             return PartialView(user);
@@ -147,6 +171,10 @@ namespace The_Merchant.Controllers
         //action file of update functionality of users in admin portal
         public ActionResult UpdatedUser(User u)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             UserRepo.UpdateUserInAdmin(u);
             return RedirectToAction("ViewAllUsers", UserRepo.GetAllUsers());
         }
@@ -170,6 +198,10 @@ namespace The_Merchant.Controllers
         //action file of change status functionality of orders in admin portal
         public ActionResult ChangeStatus(int id)
         {
+            if (Session["AdminName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             merchantDbEntities1 ctx = new merchantDbEntities1();
             var pl = ctx.Carts.First(x => x.CartId == id);
             pl.Status = "Delivered";

@@ -62,10 +62,16 @@ namespace The_Merchant.Controllers
         //action file for deleting an item
         public ActionResult Delete(int id)
         {
+            if (Session["DealerName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             merchantDbEntities1 ctx = new merchantDbEntities1();
             try
             {
-                var del = ctx.Items.First(m => m.ItemId == id);
+                //a dealer deletes only an item of their own
+                int dealerId = (Int32)Session["DealerId"];
+                var del = ctx.Items.First(m => m.ItemId == id && m.UId == dealerId);
 
                 //deleting the images associated to the item
                 foreach (Image a in ctx.Images)
@@ -113,6 +119,10 @@ namespace The_Merchant.Controllers
         //action file for save item to add new item page
         public ActionResult Save(Item item)
         {
+            if (Session["DealerName"] == null)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             merchantDbEntities1 ctx = new merchantDbEntities1();
 
             //Logic of image to save in db
@@ -121,13 +131,19 @@ namespace The_Merchant.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                string fileName = Path.GetFileName(file.FileName);
+                //only pictures are kept, each under a new name so that none overwrites another
+                string extension = Path.GetExtension(file.FileName).ToLower();
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(extension))
+                {
+                    continue;
+                }
+                string fileName = Guid.NewGuid().ToString("N") + extension;
                 //specifying the saving path //file name
                 file.SaveAs(Server.MapPath("~/Content/images/" + fileName));
                 files.Add(fileName);
             }
-            //saving 1st image as item image
-            item.Path = files[0];
+            //saving 1st image as item image, if any
+            item.Path = files.FirstOrDefault();
             item.UId = (int)Session["DealerId"];
             ctx.Items.Add(item);
             ctx.SaveChanges();

@@ -292,7 +292,7 @@ namespace The_Merchant.Controllers
             }
             else
             {
-                TempData["TotalOfCart"] = 0;
+                TempData["TotalOfCart"] = 0.0;
             }
             return View("OrderItems", list);
         }
@@ -382,6 +382,9 @@ namespace The_Merchant.Controllers
         public ActionResult SignOut()
         {
             Session["CustomerName"] = null;
+            Session["CustomerId"] = null;
+            Session["CustomerEmail"] = null;
+            Session["listLineItem"] = null;
             return RedirectToAction("Index");
         }
         public PartialViewResult ShowImages(int id)

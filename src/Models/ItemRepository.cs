@@ -109,7 +109,7 @@ namespace The_Merchant.Models
         }
         public List<Item> SearchItemInAdmin(Item item)
         {
-            string n = item.ItemName.ToLower();
+            string n = (item.ItemName ?? string.Empty).ToLower();
             List<Item> list = new List<Item>(1);
             merchantDbEntities1 db = new merchantDbEntities1();
             foreach (Item x in db.Items)

@@ -27,9 +27,9 @@ namespace The_Merchant.Models
        public List<User> SearchUserInAdmin(User user)
         {
             // Matching is case-insensitive on a substring of either first or last name, so "an"
-            // finds both "Anna" and "Brandon"; a null FName on the query or on any stored user
-            // throws.
-            string name = user.FName.ToLower();
+            // finds both "Anna" and "Brandon", and an empty query finds everyone; a null FName
+            // or LName on any stored user throws.
+            string name = (user.FName ?? string.Empty).ToLower();
             List<User> users = new List<User>(1);
             merchantDbEntities1 db = new merchantDbEntities1();
             foreach (User item in db.Users)
