@@ -87,15 +87,7 @@ namespace The_Merchant.Controllers
 
                 ctx.Items.Remove(del);
                 ctx.SaveChanges();
-                if (Session["DealerName"] != null)
-                {
-                    int temp1 = (Int32)Session["DealerId"];
-                    return View("ViewItems", itemRepo.GetDealerItems(temp1));
-                }
-                else
-                {
-                    return RedirectToAction("Index", "Home");
-                }
+                return View("ViewItems", itemRepo.GetDealerItems(dealerId));
             }
             catch (Exception)
             {
