@@ -114,7 +114,6 @@ namespace The_Merchant.Controllers
         }
         public ActionResult CheckLogin(The_Merchant.Models.User u)
         {
-            merchantDbEntities1 dbObj = new merchantDbEntities1();
             try
             {
                 if (u.Email.Equals("admin@merchant.example") && u.Password.Equals("ADMIN_PASSWORD_PLACEHOLDER"))
@@ -124,8 +123,7 @@ namespace The_Merchant.Controllers
                 }
                 else
                 {
-                    The_Merchant.Models.User userObj = new The_Merchant.Models.User();
-                    userObj = repo.GetUserByEmail(u);
+                    User userObj = repo.GetUserByEmail(u);
                     if (userObj.Type.Equals("Dealer"))
                     {
                         if (userObj.Password.Equals(u.Password))
@@ -148,7 +146,7 @@ namespace The_Merchant.Controllers
                     return RedirectToAction("Index", "Home");
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return RedirectToAction("SignUpError");
             }
@@ -157,11 +155,10 @@ namespace The_Merchant.Controllers
         {
             try
             {
-                User temp = repo.GetUserByEmail(user);
-                
-                    return RedirectToAction("SignUpError");
+                repo.GetUserByEmail(user);
+                return RedirectToAction("SignUpError");
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 repo.AddUser(user);
                 if (user.Type.Equals("Dealer"))
@@ -257,7 +254,6 @@ namespace The_Merchant.Controllers
             List<LineItem> list = (List<LineItem>)Session["listLineItem"];
             if (Session["CustomerName"] != null)
             {
-                merchantDbEntities1 db = new merchantDbEntities1();
                 Item item = repo.GetItemById(id);
                 if (list == null)
                 {
@@ -266,7 +262,7 @@ namespace The_Merchant.Controllers
                 var lineitem = new LineItem();
                 lineitem.ItemId = item.ItemId;
                 lineitem.Quantity = quantity;
-                lineitem.SubTotal = (quantity) * (item.Price);
+                lineitem.SubTotal = quantity * item.Price;
                 list.Add(lineitem);
                 Session["listLineItem"] = list;
                 return RedirectToAction("ViewOrderItems");
@@ -286,7 +282,7 @@ namespace The_Merchant.Controllers
             {
                 foreach (var x in list)
                 {
-                    sum += (double)x.SubTotal;
+                    sum += x.SubTotal;
                 }
                 TempData["TotalOfCart"] = sum;
             }
@@ -374,7 +370,7 @@ namespace The_Merchant.Controllers
                 }
                 return RedirectToAction("Index", "Home");
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 return RedirectToAction("Index", "Home");
             }
@@ -391,8 +387,7 @@ namespace The_Merchant.Controllers
       {
         merchantDbEntities1 db = new merchantDbEntities1();
         Item i = db.Items.First(x => x.ItemId == id);
-        List<Image> list = new List<Image>();
-        list = db.Images.Where(x => x.ItemId == id).ToList();
+        List<Image> list = db.Images.Where(x => x.ItemId == id).ToList();
         return PartialView(list);
       }
         public JsonResult Result(string searchTag)
