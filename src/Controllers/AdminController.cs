@@ -16,10 +16,10 @@ namespace The_Merchant.Controllers
         private IItemRepository ItemRepo;
 
         //constructor injection
-        public AdminController(IUserRepository obj, IItemRepository obj2)
+        public AdminController(IUserRepository userRepository, IItemRepository itemRepository)
         {
-            UserRepo = obj;
-            ItemRepo = obj2;
+            UserRepo = userRepository;
+            ItemRepo = itemRepository;
         }
 
         #region Landing Page
@@ -203,9 +203,9 @@ namespace The_Merchant.Controllers
                 return RedirectToAction("Index", "Home");
             }
             merchantDbEntities1 ctx = new merchantDbEntities1();
-            var pl = ctx.Carts.First(x => x.CartId == id);
-            pl.Status = "Delivered";
-            ctx.Entry(pl).State = EntityState.Modified;
+            var cart = ctx.Carts.First(x => x.CartId == id);
+            cart.Status = "Delivered";
+            ctx.Entry(cart).State = EntityState.Modified;
             ctx.SaveChanges();
             return RedirectToAction("ViewAllOrders", ctx.Users.ToList());
         }

@@ -13,9 +13,9 @@ namespace The_Merchant.Controllers
         private IItemRepository itemRepo;
 
         //constructor injection
-        public DealerController(IItemRepository i)
+        public DealerController(IItemRepository itemRepository)
         {
-            itemRepo = i;
+            itemRepo = itemRepository;
         }
 
         //action file for landing dealer page
@@ -39,19 +39,19 @@ namespace The_Merchant.Controllers
             //it has to be not case sensitive
             //or return the complete list in case string is empty
             //or return empty list in case no result
-            List<Item> i = new List<Item>(1);
+            List<Item> items = new List<Item>(1);
             merchantDbEntities1 ctx = new merchantDbEntities1();
             foreach (Item it in ctx.Items)
             {
                 string temp = it.ItemName.ToLower();
                 if (temp.Contains(name) == true)
                 {
-                    i.Add(it);
+                    items.Add(it);
                 }
             }
             if (Session["DealerName"] != null)
             {
-                return View("ViewItems", i);
+                return View("ViewItems", items);
             }
             else
             {
@@ -169,8 +169,8 @@ namespace The_Merchant.Controllers
         {
             if (Session["DealerName"] != null)
             {
-                int DId = (Int32)Session["DealerId"];
-                return View(itemRepo.GetDealerItems(DId));
+                int dealerId = (Int32)Session["DealerId"];
+                return View(itemRepo.GetDealerItems(dealerId));
             }
             else
             {

@@ -11,9 +11,9 @@ namespace The_Merchant.Controllers
     {
         IItemRepository repo;
         
-        public HomeController(IItemRepository obj)
+        public HomeController(IItemRepository itemRepository)
         {
-            repo = obj;
+            repo = itemRepository;
         }
         public ActionResult Index()
         {
@@ -40,16 +40,16 @@ namespace The_Merchant.Controllers
                 ViewBag.MostBuyedCat = list.OrderByDescending(s => s.Quantity).Distinct().ToList();
             }
             ViewBag.NewsList = db.News.ToList();
-            List<Item> i = repo.GetAllItems();
-            List<string> cat = new List<string>(1);
-            foreach (var j in i)
+            List<Item> items = repo.GetAllItems();
+            List<string> categories = new List<string>(1);
+            foreach (var item in items)
             {
-                cat.Add(j.Description);
+                categories.Add(item.Description);
             }
-            cat = cat.Distinct().ToList();
-            ViewBag.list = cat;
-            i.Reverse(0,i.Count());
-            return View(i);
+            categories = categories.Distinct().ToList();
+            ViewBag.list = categories;
+            items.Reverse(0,items.Count());
+            return View(items);
         }
         public ActionResult SearchedItems(Item item,string myPrice)
         {
@@ -172,8 +172,8 @@ namespace The_Merchant.Controllers
         {
             var db = new merchantDbEntities1();
             string username = Request["Email"];
-            User use = db.Users.SingleOrDefault(x => x.Email == username);
-            if (use == null)
+            User user = db.Users.SingleOrDefault(x => x.Email == username);
+            if (user == null)
                 return Json(false, JsonRequestBehavior.AllowGet);
             else
                 return Json(true, JsonRequestBehavior.AllowGet);

@@ -17,17 +17,17 @@ namespace The_Merchant.Models
         public List<Item> CatalougeCheck(string type)
         {
             merchantDbEntities1 db = new merchantDbEntities1();
-            List<Item> item = new List<Item>(1);
+            List<Item> items = new List<Item>(1);
             if(type.Equals("Boxing"))
             { 
                 foreach(Item i in db.Items)
                 { 
                     if(i.Description.Equals("Boxing Gloves"))
                     { 
-                        item.Add(i);
+                        items.Add(i);
                     }
                 }
-                return item;
+                return items;
             }
           else if(type.Equals("Shirt"))
           {
@@ -35,10 +35,10 @@ namespace The_Merchant.Models
                 {
                     if (i.Description.Equals("Shirt"))
                     {
-                        item.Add(i);
+                        items.Add(i);
                     }
                 }
-                return item;
+                return items;
             }
           else if (type.Equals("Watch"))
           {
@@ -46,10 +46,10 @@ namespace The_Merchant.Models
             {
               if (i.Description.Equals("Watch"))
               {
-                item.Add(i);
+                items.Add(i);
               }
             }
-            return item;
+            return items;
           }
           else if (type.Equals("Shoe"))
           {
@@ -57,10 +57,10 @@ namespace The_Merchant.Models
             {
               if (i.Description.Equals("Shoes"))
               {
-                item.Add(i);
+                items.Add(i);
               }
             }
-            return item;
+            return items;
           }
           else if (type.Equals("Bag"))
           {
@@ -68,10 +68,10 @@ namespace The_Merchant.Models
             {
               if (i.Description.Equals("Hand Bag"))
               {
-                item.Add(i);
+                items.Add(i);
               }
             }
-            return item;
+            return items;
           }
           else if (type.Equals("Jewelery"))
           {
@@ -79,13 +79,13 @@ namespace The_Merchant.Models
             {
               if (i.Description.Equals("Jewelary"))
               {
-                item.Add(i);
+                items.Add(i);
               }
             }
-            return item;
+            return items;
           }
 
-          return item;
+          return items;
         }
         public Item GetItemById(int id)
         {
@@ -96,16 +96,16 @@ namespace The_Merchant.Models
 
         public List<Item> GetDealerItems(int id)
         {
-            merchantDbEntities1 DB = new merchantDbEntities1();
-            List<Item> item = new List<Item>(1);
-            foreach (Item x in DB.Items)
+            merchantDbEntities1 db = new merchantDbEntities1();
+            List<Item> items = new List<Item>(1);
+            foreach (Item x in db.Items)
             {
                 if (x.UId == id)
                 {
-                    item.Add(x);
+                    items.Add(x);
                 }
             }
-            return item;
+            return items;
         }
         public List<Item> SearchItemInAdmin(Item item)
         {
@@ -146,24 +146,24 @@ namespace The_Merchant.Models
         }
         public void DeleteItemInAdmin(int id)
         {
-            merchantDbEntities1 DB = new merchantDbEntities1();
-            Item index = DB.Items.First(m => m.ItemId == id);
-            foreach (Image I in DB.Images)
+            merchantDbEntities1 db = new merchantDbEntities1();
+            Item item = db.Items.First(m => m.ItemId == id);
+            foreach (Image image in db.Images)
             {
-                if (I.ItemId == index.ItemId && I.ItemId != null)
+                if (image.ItemId == item.ItemId && image.ItemId != null)
                 {
-                    DB.Images.Remove(I);
+                    db.Images.Remove(image);
                 }
             }
-            foreach (LineItem x in DB.LineItems)
+            foreach (LineItem x in db.LineItems)
             {
-                if (x.ItemId == index.ItemId)
+                if (x.ItemId == item.ItemId)
                 {
-                    DB.LineItems.Remove(x);
+                    db.LineItems.Remove(x);
                 }
             }
-            DB.Items.Remove(index);
-            DB.SaveChanges();
+            db.Items.Remove(item);
+            db.SaveChanges();
         }
     }
     

@@ -47,8 +47,8 @@ namespace The_Merchant.Models
         public List<Item> GetAllItems()
         {
             merchantDbEntities1 db = new merchantDbEntities1();
-            List<Item> users = db.Items.ToList();
-            return users;
+            List<Item> items = db.Items.ToList();
+            return items;
         }
 
         public void UpdateUserInAdmin(User u)
@@ -71,18 +71,18 @@ namespace The_Merchant.Models
             merchantDbEntities1 db = new merchantDbEntities1();
             // Cart rows for the user are marked for removal before the user, and both go in one
             // SaveChanges call.
-            foreach (Cart user in db.Carts)
+            foreach (Cart cart in db.Carts)
             {
-                if (user.UserId == id)
+                if (cart.UserId == id)
                 {
                     //Remove the records from Cart, which are associated with the user first.
-                    db.Carts.Remove(user);
+                    db.Carts.Remove(cart);
                 }
             }
 
             //Once no associations left to remove, you can delete the user.
-            User us = db.Users.Where(u => u.UId == id).First();
-            db.Users.Remove(us);
+            User user = db.Users.Where(u => u.UId == id).First();
+            db.Users.Remove(user);
             db.SaveChanges();
         }
     }
